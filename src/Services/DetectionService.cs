@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.App.Interfaces;
-using Resto.Front.Api.Exceptions;
 using Serilog;
 
 namespace Plugin.App.Services

@@ -23,6 +23,7 @@ using ReactiveUI.Fody.Helpers;
 using Resto.Front.Api.UI;
 using Serilog;
 using Splat;
+using ILogger = Serilog.ILogger;
 using System.Windows.Documents;
 using Plugin.Sdk.Attributes;
 
@@ -227,10 +228,11 @@ namespace Plugin.App.Wpf.ViewModels
                                 "Не удалось активировать плагин",
                                 "НАЗАД");
                         });
+
+                        // After a failed save only the error is shown and the window stays open.
+                        return;
                     }
 
-                    // This success dialog and the close run after the catch block too, so a failed
-                    // save shows both the error and the success message.
                     Dispatcher.Invoke(() =>
                     {
                         _dialogService.ShowNotification("ПЛАГИН УСПЕШНО АКТИВИРОВАН",
