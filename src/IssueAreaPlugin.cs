@@ -62,9 +62,14 @@ namespace Plugin.App
                 .SingleInstance()
                 .AutoActivate();
             _container = builder.Build();
+            _container.Resolve<ILogger>().Information("Плагин зон выдачи {Version} запущен", GeneralConstantsService.Version);
         }
 
-        public void Dispose() => _container.Dispose();
+        public void Dispose()
+        {
+            _container.Resolve<ILogger>().Information("Плагин зон выдачи остановлен");
+            _container.Dispose();
+        }
 
         private static Type[] GetPrecreatedTypes()
         {
