@@ -48,21 +48,11 @@ namespace Plugin.Tests
         public IssueAreaConfigurationService NewConfigurationService() => new(Integration, NewCache(), Logger);
 
         /// <summary>
-        /// An order of this terminal whose one dish has the given status and cooking time; a delivery order when a
-        /// client is named.
+        /// An order of this terminal, as Order.WithDish makes it.
         /// </summary>
         public Order Order(int number, OrderItemStatus status = OrderItemStatus.CookingCompleted, double cookingMinutes = 10,
-            string clientName = null)
-        {
-            var order = clientName == null ? new Order() : new DeliveryOrder { Client = new DeliveryClient { Name = clientName } };
-            order.Number = number;
-            order.LastChangedTerminalId = Operations.Terminal.Id;
-            order.Items = new[]
-            {
-                new OrderProductItem { Status = status, CookingTime = TimeSpan.FromMinutes(cookingMinutes), Product = new Product { Name = "Блюдо" } }
-            };
-            return order;
-        }
+            string clientName = null) =>
+            Resto.Front.Api.Host.Order.WithDish(Operations.Terminal.Id, number, clientName, status, cookingMinutes);
 
         public static void WaitUntil(Func<bool> condition)
         {

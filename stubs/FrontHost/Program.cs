@@ -5,13 +5,14 @@ using System.Configuration;
 using System.IO;
 using Plugin.App;
 using Resto.Front.Api;
-using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Host;
 
 namespace FrontHost
 {
     public static class Program
     {
+        private const string Usage = "Commands: cook <number> [client name] | menu | quit";
+
         public static void Main()
         {
             var configsFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["ConfigsFolder"]);
@@ -25,7 +26,7 @@ namespace FrontHost
             // and starts behind that check.
             var plugin = new IssueAreaPlugin();
             Console.WriteLine($"Plug-in started; log: {Path.Combine(configsFolder, IssueAreaPlugin.LogFileName)}");
-            Console.WriteLine("Commands: cook <number> [client name] | menu | quit");
+            Console.WriteLine(Usage);
 
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -33,7 +34,7 @@ namespace FrontHost
                 var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 1 && words[0] == "cook" && int.TryParse(words[1], out var number))
                 {
-                    notifications.RaiseOrderUpdated(CookedOrder(number, words.Length > 2 ? words[2] : null, operations));
+                    notifications.RaiseOrderUpdated(Order.WithDish(operations.Terminal.Id, number, words.Length > 2 ? words[2] : null));
                 }
                 else if (words.Length == 1 && words[0] == "menu")
                 {
@@ -46,32 +47,12 @@ namespace FrontHost
                 }
                 else if (words.Length > 0)
                 {
-                    Console.WriteLine("Commands: cook <number> [client name] | menu | quit");
+                    Console.WriteLine(Usage);
                 }
             }
 
             plugin.Dispose();
             Console.WriteLine("Plug-in disposed");
-        }
-
-        /// <summary>
-        /// An order updated at this terminal whose dish is cooked; with a client name it is a delivery order.
-        /// </summary>
-        private static IOrder CookedOrder(int number, string clientName, HostOperationService operations)
-        {
-            var order = clientName == null ? new Order() : new DeliveryOrder { Client = new DeliveryClient { Name = clientName } };
-            order.Number = number;
-            order.LastChangedTerminalId = operations.Terminal.Id;
-            order.Items = new[]
-            {
-                new OrderProductItem
-                {
-                    Status = OrderItemStatus.CookingCompleted,
-                    CookingTime = TimeSpan.FromMinutes(10),
-                    Product = new Product { Name = "Блюдо" }
-                }
-            };
-            return order;
         }
     }
 }

@@ -72,6 +72,23 @@ namespace Resto.Front.Api.Host
 
     public class Order : IOrder
     {
+        /// <summary>
+        /// An order updated at the given terminal whose one dish has the given status and cooking time; a delivery
+        /// order when a client is named.
+        /// </summary>
+        public static Order WithDish(Guid terminalId, int number, string clientName = null,
+            OrderItemStatus status = OrderItemStatus.CookingCompleted, double cookingMinutes = 10)
+        {
+            var order = clientName == null ? new Order() : new DeliveryOrder { Client = new DeliveryClient { Name = clientName } };
+            order.Number = number;
+            order.LastChangedTerminalId = terminalId;
+            order.Items = new[]
+            {
+                new OrderProductItem { Status = status, CookingTime = TimeSpan.FromMinutes(cookingMinutes), Product = new Product { Name = "Блюдо" } }
+            };
+            return order;
+        }
+
         public Guid Id { get; set; } = Guid.NewGuid();
         public int Number { get; set; }
         public Guid LastChangedTerminalId { get; set; }
