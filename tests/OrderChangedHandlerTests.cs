@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Plugin.App.EventHandlers;
 using Plugin.App.Interfaces;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Host;
 using Xunit;
 
 namespace Plugin.Tests
@@ -33,8 +34,11 @@ namespace Plugin.Tests
             host.Notifications.RaiseOrderUpdated(cooked);
             host.Notifications.RaiseOrderUpdated(cooked);
             host.Notifications.RaiseOrderUpdated(host.Order(5, clientName: "Guest7"));
+            var drinkFirst = host.Order(6);
+            drinkFirst.Items = new IOrderItem[] { new OrderProductItem { Status = OrderItemStatus.CookingCompleted }, drinkFirst.Items[0] };
+            host.Notifications.RaiseOrderUpdated(drinkFirst);
 
-            Assert.Equal(new[] { (4, ""), (5, "Guest7") }, reserves.Reserves);
+            Assert.Equal(new[] { (4, ""), (5, "Guest7"), (6, "") }, reserves.Reserves);
         }
     }
 }

@@ -47,8 +47,8 @@ namespace Plugin.App.EventHandlers
         }
 
         /// <summary>
-        /// Only the first product or compound item in the order is examined: each branch returns
-        /// whether or not it reserves, so later dishes are not reached on this event.
+        /// Items that are not newly cooked dishes are skipped; the first newly cooked product or
+        /// compound item reserves and returns, so later dishes are not reached on this event.
         /// </summary>
         private void OnOrderChanged(EntityChangedEventArgs<IOrder> args)
         {
@@ -58,13 +58,13 @@ namespace Plugin.App.EventHandlers
                 {
                     if (item is IOrderProductItem product)
                     {
-                        if (product.Status != OrderItemStatus.CookingCompleted) return;
+                        if (product.Status != OrderItemStatus.CookingCompleted) continue;
                         // Items with no positive cooking time are skipped, so dishes that need no
                         // cooking never reserve a slot.
-                        if (!product.CookingTime.HasValue || product.CookingTime.Value <= TimeSpan.Zero) return;
+                        if (!product.CookingTime.HasValue || product.CookingTime.Value <= TimeSpan.Zero) continue;
                         // The cache marks an item as already announced; a repeated update of the
                         // same cooked item does not reserve a second slot within 24 hours.
-                        if (_appCache.TryGetValue<OrderItemStatus>(GetKey(product.Id), out var _)) return;
+                        if (_appCache.TryGetValue<OrderItemStatus>(GetKey(product.Id), out var _)) continue;
                         var text = string.Empty;
                         // Only delivery orders carry a customer name; other orders reserve with an
                         // empty text, and a delivery order without a client passes null.
@@ -79,9 +79,9 @@ namespace Plugin.App.EventHandlers
                     else if (item is IOrderCompoundItem compound)
                     {
                         // Same rules as the product branch, keyed by the compound item's own id.
-                        if (item.Status != OrderItemStatus.CookingCompleted) return;
-                        if (!compound.CookingTime.HasValue || compound.CookingTime.Value <= TimeSpan.Zero) return;
-                        if (_appCache.TryGetValue<OrderItemStatus>(GetKey(compound.Id), out var _)) return;
+                        if (item.Status != OrderItemStatus.CookingCompleted) continue;
+                        if (!compound.CookingTime.HasValue || compound.CookingTime.Value <= TimeSpan.Zero) continue;
+                        if (_appCache.TryGetValue<OrderItemStatus>(GetKey(compound.Id), out var _)) continue;
                         var text = string.Empty;
                         if (args.Entity is IDeliveryOrder order) text = order.Client?.Name;
                         _reserveManagementService.SetReserve(args.Entity.Number, text);

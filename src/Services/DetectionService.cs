@@ -84,9 +84,10 @@ namespace Plugin.App.Services
                 {
                     try
                     {
-                        var ping = new Ping();
+                        using var ping = new Ping();
+                        using var delayCancellation = new CancellationTokenSource(taskPingTimeout);
                         var pingTask = ping.SendPingAsync(ip, pingTimeout);
-                        var delayTask = Task.Delay(taskPingTimeout, new CancellationTokenSource(taskPingTimeout).Token);
+                        var delayTask = Task.Delay(taskPingTimeout, delayCancellation.Token);
                     
                         await Task.WhenAny(pingTask, delayTask);
 

@@ -35,18 +35,21 @@ namespace Plugin.App.Services
 
         public void SetReserve(int orderNumber, string text)
         {
-            // Duplicate order numbers are ignored, so each order appears in the queue only once.
-            if (_queue.Any(x => x.OrderNumber == orderNumber))
+            lock (_queue)
             {
-                _logger.Information("Заказ {OrderNumber} уже находится в очереди", orderNumber);
-                return;
+                // Duplicate order numbers are ignored, so each order appears in the queue only once.
+                if (_queue.Any(x => x.OrderNumber == orderNumber))
+                {
+                    _logger.Information("Заказ {OrderNumber} уже находится в очереди", orderNumber);
+                    return;
+                }
+                
+                _queue.Enqueue(new PlatformContent
+                {
+                    OrderNumber = orderNumber,
+                    Text = text
+                });
             }
-            
-            _queue.Enqueue(new PlatformContent
-            {
-                OrderNumber = orderNumber,
-                Text = text
-            });
             
             _logger.Information("Заказ {OrderNumber} помещен в очередь", orderNumber);
             RefreshReserves();
@@ -110,36 +113,40 @@ namespace Plugin.App.Services
         {
             var availableIps = _configurationService.Get().GetParsedIps(); 
             
-            availableIps.ForEach(ip =>
+            // The displays reserved are recorded inside the queue lock, so they are read inside it too.
+            lock (_queue)
             {
-                // Only displays this service has reserved are considered.
-                if (!_lastActivationTimes.ContainsKey(ip))
+                availableIps.ForEach(ip =>
                 {
-                    return;
-                }
+                    // Only displays this service has reserved are considered.
+                    if (!_lastActivationTimes.ContainsKey(ip))
+                    {
+                        return;
+                    }
                     
-                var info = _communicationService.GetPlatformInfo(ip);
+                    var info = _communicationService.GetPlatformInfo(ip);
 
-                if (info == null)
-                {
-                    return;
-                }
+                    if (info == null)
+                    {
+                        return;
+                    }
                     
-                if (info.State == PlatformState.NotSet)
-                {
-                    return;
-                }
+                    if (info.State == PlatformState.NotSet)
+                    {
+                        return;
+                    }
                 
-                // An unchanged activation time means the order is still shown, so the reservation
-                // is kept.
-                if (info.LastActivation == _lastActivationTimes[ip])
-                {
-                    return;
-                }
+                    // An unchanged activation time means the order is still shown, so the reservation
+                    // is kept.
+                    if (info.LastActivation == _lastActivationTimes[ip])
+                    {
+                        return;
+                    }
                 
-                _communicationService.ClearPlatform(ip);
-                _logger.Information("С платформы {IP} снят резерв", ip);
-            });
+                    _communicationService.ClearPlatform(ip);
+                    _logger.Information("С платформы {IP} снят резерв", ip);
+                });
+            }
         }
 
         private readonly BaseConfigurationService<IssueAreaConfig> _configurationService;

@@ -153,8 +153,7 @@ namespace Plugin.App.Wpf.ViewModels
                 var platformIPs = _detectionService.GetPlatformIPList();
                 var autoIpList = new List<string>();
                 
-                // Shows the error dialog, but execution continues; with a null list the Select
-                // below throws and the command reports it through ThrownExceptions.
+                // Shows the error dialog and an empty auto list.
                 if (platformIPs == null || !platformIPs.Any())
                 {
                     Dispatcher.Invoke(() =>
@@ -166,8 +165,10 @@ namespace Plugin.App.Wpf.ViewModels
                     
                     autoIpList = new List<string>();
                 }
-                
-                autoIpList = platformIPs.Select(ip => ip.ToString()).ToList();
+                else
+                {
+                    autoIpList = platformIPs.Select(ip => ip.ToString()).ToList();
+                }
                 
                 Dispatcher.Invoke(() =>
                 {
