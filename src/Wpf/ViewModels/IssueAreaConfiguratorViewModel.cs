@@ -162,8 +162,6 @@ namespace Plugin.App.Wpf.ViewModels
                                 "Не удалось обнаружить доступные платформы, проверьте подключение к интернету",
                                 "НАЗАД");
                     });
-                    
-                    autoIpList = new List<string>();
                 }
                 else
                 {
